@@ -140,9 +140,11 @@ namespace Game.Tests
 			Step();
 			var steps = Number(Get("deley"));
 			Assert.Equal("300", Get("player")["x"].ToString());
-			Assert.Equal(10 + 0.4 * steps * (steps + 1) / 2, Number(Get("player")["y"]), 6);
-			Assert.Equal(0x0099FF, Picture()(310, Number(Get("player")["y"]) + 10));
-			Assert.Equal(0xFFFFFF, Picture()(310, Number(Get("player")["y"]) + 25));
+			var y = Number(Get("player")["y"]);
+			Assert.Equal(10 + 0.4 * steps * (steps + 1) / 2, y, 6);
+			var shown = Picture();
+			Assert.Equal(0x0099FF, shown(310, y + 10));
+			Assert.Equal(0xFFFFFF, shown(310, y + 25));
 			double speed;
 			do
 			{
