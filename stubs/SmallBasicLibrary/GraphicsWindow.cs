@@ -61,16 +61,17 @@ namespace Microsoft.SmallBasic.Library
 		public static Primitive BrushColor { set => Brush = ColorTranslator.FromHtml(value.ToString()); }
 
 		public static void FillRectangle(Primitive x, Primitive y, Primitive width, Primitive height) =>
-			Paint(graphics => graphics.FillRectangle(new SolidBrush(Brush), (float)x.Number, (float)y.Number, (float)width.Number, (float)height.Number));
+			Paint((graphics, brush) => graphics.FillRectangle(brush, (float)x.Number, (float)y.Number, (float)width.Number, (float)height.Number));
 
 		public static void FillEllipse(Primitive x, Primitive y, Primitive width, Primitive height) =>
-			Paint(graphics => graphics.FillEllipse(new SolidBrush(Brush), (float)x.Number, (float)y.Number, (float)width.Number, (float)height.Number));
+			Paint((graphics, brush) => graphics.FillEllipse(brush, (float)x.Number, (float)y.Number, (float)width.Number, (float)height.Number));
 
-		private static void Paint(Action<Graphics> draw) => Run(form =>
+		private static void Paint(Action<Graphics, Brush> draw) => Run(form =>
 		{
 			using (var graphics = Graphics.FromImage(form.Canvas))
+			using (var brush = new SolidBrush(Brush))
 			{
-				draw(graphics);
+				draw(graphics, brush);
 			}
 			form.Invalidate();
 		});
@@ -115,7 +116,10 @@ namespace Microsoft.SmallBasic.Library
 				{
 					e.Graphics.TranslateTransform(shape.X + shape.Width / 2, shape.Y + shape.Height / 2);
 					e.Graphics.RotateTransform(shape.Angle);
-					e.Graphics.FillEllipse(new SolidBrush(shape.Color), -shape.Width / 2, -shape.Height / 2, shape.Width, shape.Height);
+					using (var brush = new SolidBrush(shape.Color))
+					{
+						e.Graphics.FillEllipse(brush, -shape.Width / 2, -shape.Height / 2, shape.Width, shape.Height);
+					}
 					e.Graphics.ResetTransform();
 				}
 			}
