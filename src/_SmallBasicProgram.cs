@@ -218,15 +218,15 @@ internal sealed class _SmallBasicProgram
 				}
 				// If player 오른쪽 칸의 b 값이 1과 같다면.
 				if ((b[Math.Floor(0.5 + player[("y")] / mwh * size)][Math.Floor(0.5 + (player[("x")] + (player[("width")] / 2)) / mwh * size)] == 1)) {
-					// player의 x에 0.5와 player x를 mwh로 나눈 후 mwh를 곱한 값을 더해 Math.Floor한 값을 입력.
-					player[("x")] = Math.Floor(0.5 + player[("x")] / mwh * mwh);
+					// player의 x에 player가 있는 칸의 x 위치(칸 번호와 drawdistance를 곱한 값)를 입력.
+					player[("x")] = (Math.Floor(0.5 + player[("x")] / mwh * size) * drawdistance);
 					// player xspeed에 xspeed 절댓값의 음수에 0.2를 더한 값을 입력.
 					player[("xspeed")] = (-Math.Abs(player[("xspeed")]) + 0.2);
 				}
 				// If player 왼쪽 칸의 b 값이 1과 같다면.
 				if ((b[Math.Floor(0.5 + player[("y")] / mwh * size)][Math.Floor(0.5 + (player[("x")] - (player[("width")] / 2)) / mwh * size)] == 1)) {
-					// player의 x에 0.5와 player x를 mwh로 나눈 후 mwh를 곱한 값을 더해 Math.Floor한 값을 입력.
-					player[("x")] = Math.Floor(0.5 + player[("x")] / mwh * mwh);
+					// player의 x에 player가 있는 칸의 x 위치(칸 번호와 drawdistance를 곱한 값)를 입력.
+					player[("x")] = (Math.Floor(0.5 + player[("x")] / mwh * size) * drawdistance);
 					// player xspeed에 xspeed 절댓값에서 0.2를 뺀 값을 입력.
 					player[("xspeed")] = (Math.Abs(player[("xspeed")]) - 0.2);
 				}

@@ -222,11 +222,11 @@ namespace Game.Tests
 			var floor = Get("b");
 			var cases = new[]
 			{
-				(x: 300, y: 305, xspeed: 0, row: 11, column: 10, cell: 1, speed: "yspeed", result: "-8"),
-				(x: 300, y: 305, xspeed: 0, row: 11, column: 10, cell: 2, speed: "yspeed", result: "-12"),
-				(x: 300, y: 294, xspeed: 0, row: 9, column: 10, cell: 1, speed: "yspeed", result: "4"),
-				(x: 305, y: 300, xspeed: 2, row: 10, column: 11, cell: 1, speed: "xspeed", result: "-1.8"),
-				(x: 294, y: 300, xspeed: -2, row: 10, column: 9, cell: 1, speed: "xspeed", result: "1.8"),
+				(x: 300, y: 305, xspeed: 0, row: 11, column: 10, cell: 1, speed: "yspeed", result: "-8", at: 300),
+				(x: 300, y: 305, xspeed: 0, row: 11, column: 10, cell: 2, speed: "yspeed", result: "-12", at: 300),
+				(x: 300, y: 294, xspeed: 0, row: 9, column: 10, cell: 1, speed: "yspeed", result: "4", at: 300),
+				(x: 305, y: 300, xspeed: 2, row: 10, column: 11, cell: 1, speed: "xspeed", result: "-1.8", at: 298.2),
+				(x: 294, y: 300, xspeed: -2, row: 10, column: 9, cell: 1, speed: "xspeed", result: "1.8", at: 301.8),
 			};
 			try
 			{
@@ -238,6 +238,7 @@ namespace Game.Tests
 					Place(bounce.x, bounce.y, bounce.xspeed, 0);
 					Step();
 					Assert.Equal(bounce.result, Get("player")[bounce.speed].ToString());
+					Assert.Equal(bounce.at, Number(Get("player")["x"]), 6);
 				}
 			}
 			finally
