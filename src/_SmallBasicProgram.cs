@@ -291,8 +291,8 @@ internal sealed class _SmallBasicProgram
 		if ((floors > 1)) {
 			// keydowns의 Left값 false로 입력.
 			keydowns[("Left")] = @false;
-			// keydowns t 값을 false라고 입력.
-			keydowns[("t")] = @false;
+			// keydowns의 Right값 false로 입력.
+			keydowns[("Right")] = @false;
 			// floors의 값에서 1을 뺌.
 			floors = (floors - 1);
 			// 메시지 창을 띄우고, floors값과 텍스트 " 층 째, Score : " 과 scores의 값을 종합하여 대화 창을 띄움.
