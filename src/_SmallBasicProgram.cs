@@ -56,7 +56,7 @@ internal sealed class _SmallBasicProgram
 	private static Primitive fps;
 	private static Primitive fpstick;
 	/// <summary>
-	/// Unused by the shown code.
+	/// Unused.
 	/// </summary>
 	private static Primitive ddy;
 	/// <summary>
