@@ -24,7 +24,7 @@ namespace Game.Tests
 	}
 
 	/// <summary>
-	/// Plays the game's jobs through _Main on the stand-in's real window. Once the first test has
+	/// Plays the game through _Main on the stand-in's real window. Once the first test has
 	/// seen the start, fps is raised so far that the loop only steps when a test lets it.
 	/// </summary>
 	[TestCaseOrderer("Game.Tests.ByName", "Game.Tests")]
@@ -133,7 +133,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job1_StartDropsTheBlueBall()
+		public void Test1_StartDropsTheBlueBall()
 		{
 			Until(() => Get("player")["Object"] != "");
 			Set("fps", Paused);
@@ -158,7 +158,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job2_ArrowKeysSteerTheBall()
+		public void Test2_ArrowKeysSteerTheBall()
 		{
 			Place(300, 10, 0, 0);
 			foreach (var (key, sign) in new[] { (Keys.Left, -1), (Keys.Right, 1) })
@@ -183,7 +183,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job3_AFallPastTheBottomBuildsANewFloor()
+		public void Test3_AFallPastTheBottomBuildsANewFloor()
 		{
 			var colours = new Dictionary<string, int> { [""] = 0xFFFFFF, ["1"] = 0xC3C3C3, ["2"] = 0x79BCFF, ["3"] = 0xF9CE3C };
 			foreach (var floors in new[] { "19", "18" })
@@ -217,7 +217,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job4_BlocksAndPadsBounceTheBall()
+		public void Test4_BlocksAndPadsBounceTheBall()
 		{
 			var floor = Get("b");
 			var cases = new[]
@@ -248,7 +248,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job5_ACoinScoresOnce()
+		public void Test5_ACoinScoresOnce()
 		{
 			var b = Get("b");
 			var (row, column) = Enumerable.Range(1, 20).SelectMany(a => Enumerable.Range(0, 30).Select(c => (a, c))).First(cell => b[cell.a][cell.c] == 3);
@@ -265,7 +265,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job6_TheLastFallThanksThePlayer()
+		public void Test6_TheLastFallThanksThePlayer()
 		{
 			Set("floors", 1);
 			Assert.Equal(new[] { "플레이 해 주셔서 감사합니다! Score : " + Get("scores").ToString(), "THANK YOU FOR PLAYING!" }, Fall(closeMessage: false));
